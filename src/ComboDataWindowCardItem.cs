@@ -18,6 +18,7 @@ namespace Plat.PlatControl
 
       public ComboDataWindowCardItem()
       {
+         InitializeComponent();
       }
 
       public DataWindowCardBean getCardBean()

@@ -17,7 +17,7 @@ using System.Resources;
 
 namespace Plat.PlatControl
 {
-    public class DataWindowCardBean : UserControl 
+    public class DataWindowCardBean : UserControl, DataWindowCardInterface
     {
         public DataWindowCardBean()
         {
@@ -71,7 +71,7 @@ namespace Plat.PlatControl
         }
         public int getCurRow()
         {
-            return 0;
+            return Convert.ToInt32(dw.getCurRow());
         }
 
         /// <summary>
@@ -177,6 +177,28 @@ namespace Plat.PlatControl
         }
         public void itemDataChanged(WebDataWindow dw) 
         {
+        }
+        /// <summary>
+        /// 数据窗口的值改变时，显示到该列的字段上
+        /// </summary>
+        public void itemDataChanged(WebDataWindow dw, string colName, Object value)
+        {
+            setItemValue(colName, value);
+        }
+        /// <summary>
+        /// 数据窗口设置卡片时调用，接受该数据窗口
+        /// </summary>
+        public bool initCard(WebDataWindow dw)
+        {
+            setDataWindow(dw);
+            return true;
+        }
+        /// <summary>
+        /// 用数据窗口的当前行填充卡片
+        /// </summary>
+        public void showCard(WebDataWindow dw)
+        {
+            setValue(dw);
         }
 
         /// <summary>

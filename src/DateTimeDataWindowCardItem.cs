@@ -128,7 +128,7 @@ namespace Plat.PlatControl
 
       private void DateTimeDataWindowCardItem_GotFocus(object sender, EventArgs e)
       {
-         card.setCurItem(Convert.ToString(this));
+         card.setCurItem((DataWindowItemInterface)this);
          oldvalue = Value;
       }
 
@@ -227,7 +227,7 @@ namespace Plat.PlatControl
       }
       void DateTimeDataWindowCardItem_Enter(object sender, EventArgs e)
       {
-         card.setCurItem(Convert.ToString(this));
+         card.setCurItem((DataWindowItemInterface)this);
          oldvalue = Value;
       }
 

@@ -17,6 +17,7 @@ namespace Plat.PlatControl
       bool eventRet = true;
       public MaskedTextDataWindowCardItem()
 		{
+         InitializeComponent();
 		}
 
       
@@ -133,7 +134,7 @@ namespace Plat.PlatControl
 
       private void MaskedTextDataWindowCardItem_GotFocus(object sender, EventArgs e)
       {
-         card.setCurItem(Convert.ToString(this));
+         card.setCurItem((DataWindowItemInterface)this);
          oldvalue = this.Text;
       }
 

@@ -17,6 +17,11 @@ namespace Plat.PlatControl
 		private DataRow dtRow;
 		private string oldvalue;
 
+		public TextDataWindowCardItem()
+		{
+			InitializeComponent();
+		}
+
 		public void setItemValue(DataRow dtrow)
 		{
 			Object obj = null;
@@ -125,7 +130,7 @@ namespace Plat.PlatControl
 		{
 			if (!isEdit)
 				return;
-			card.setCurItem(Convert.ToString(this));
+			card.setCurItem((DataWindowItemInterface)this);
 			oldvalue = this.Text;
 		}
 

@@ -124,6 +124,7 @@ namespace Plat.PlatControl
             this.AllowUserToOrderColumns = true;
 
             selectColumnStyle = getSelectColumnStyle();
+            InitializeComponent();
         }
 
         /// <summary>
@@ -863,7 +864,8 @@ namespace Plat.PlatControl
             // RowIndex 0 shows 1 and RowIndex 9 shows 10.
             if (!rowNumberFlag) return;
             var rectangle = new SolidBrush(this.RowHeadersDefaultCellStyle.ForeColor);
-            e.Graphics.DrawString((e.RowIndex + 1).ToString(), e.InheritedRowStyle.Font,
+            // Mono leaves the inherited row font empty; the grid's own font is used then.
+            e.Graphics.DrawString((e.RowIndex + 1).ToString(), e.InheritedRowStyle.Font ?? this.Font,
                 rectangle, e.RowBounds.Location.X, e.RowBounds.Location.Y);
         }
         /// <summary>

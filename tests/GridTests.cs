@@ -33,7 +33,7 @@ namespace Plat.PlatControl.Tests
 
                 dw.setValue(0, "name", DBNull.Value);
                 Assert.Null(dw.getValue(0, "name"));
-                Assert.Equal(1, Screen.closeDialogs(delegate { Assert.Null(dw.getValue(0, "nothing")); }));
+                Assert.Equal(1, s.closeDialogs(delegate { Assert.Null(dw.getValue(0, "nothing")); }));
 
                 Assert.Equal(1, dw.getDataRow(1)["id"]);
                 Assert.Null(dw.getDataRow(9));
@@ -77,7 +77,7 @@ namespace Plat.PlatControl.Tests
                 row["id"] = 9;
                 dw.insertRow(0, row);
                 Assert.Same(row, s.table.Rows[0]);
-                Assert.Equal(1, Screen.closeDialogs(delegate { dw.insertRow(-1, s.table.NewRow()); }));
+                Assert.Equal(1, s.closeDialogs(delegate { dw.insertRow(-1, s.table.NewRow()); }));
                 Assert.Equal(5, s.table.Rows.Count);
 
                 dw.AcceptChanges();
@@ -154,7 +154,7 @@ namespace Plat.PlatControl.Tests
                 string file = Path.Combine(Path.GetTempPath(), "face" + Guid.NewGuid() + ".xml");
                 s.dw.Name = file;
                 s.dw.Columns[1].Width = 123;
-                Assert.Equal(1, Screen.closeDialogs(s.dw.saveFace));
+                Assert.Equal(1, s.closeDialogs(s.dw.saveFace));
 
                 DataSet face = new DataSet();
                 face.ReadXml(file);
@@ -276,8 +276,11 @@ namespace Plat.PlatControl.Tests
             Assert.Same(dw, bean.getDataWindow());
             Assert.Equal("导出到EXCEL", dw.ContextMenuStrip.Items[0].Text);
 
-            DataWindowTableBean empty = new DataWindowTableBean();
-            Assert.Equal(1, Screen.closeDialogs(delegate { Assert.Null(empty.getDataWindow()); }));
+            using (Screen s = new Screen())
+            {
+                DataWindowTableBean empty = new DataWindowTableBean();
+                Assert.Equal(1, s.closeDialogs(delegate { Assert.Null(empty.getDataWindow()); }));
+            }
         }
     }
 }

@@ -51,6 +51,16 @@ namespace Plat.PlatControl.Tests
         public BindingSource bds;
         public WebDataWindow dw = new WebDataWindow();
         public Recorder events = new Recorder();
+        /// <summary>
+        /// Takes the focus away from the grid.
+        /// </summary>
+        public TextBox other = new TextBox();
+        /// <summary>
+        /// Closes every other form (a message box) while the screen lives, counting them.
+        /// </summary>
+        private Timer closer = new Timer();
+        private int dialogs = 0;
+        private int expected = 0;
 
         public Screen()
         {
@@ -80,6 +90,70 @@ namespace Plat.PlatControl.Tests
             dw.setDataWindowEventInterFace(events);
             dw.Dock = DockStyle.Fill;
             form.Controls.Add(dw);
+            form.Controls.Add(other);
+            closer.Interval = 100;
+            closer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
+                {
+                    f.Close();
+                    dialogs++;
+                }
+            };
+            closer.Start();
+        }
+
+        public DataWindowCardBean card;
+        public TextDataWindowCardItem nameItem = new TextDataWindowCardItem();
+        public TextDataWindowCardItem amountItem = new TextDataWindowCardItem();
+        public MaskedTextDataWindowCardItem idItem = new MaskedTextDataWindowCardItem();
+        public ComboDataWindowCardItem kindItem = new ComboDataWindowCardItem();
+        public DateTimeDataWindowCardItem dayItem = new DateTimeDataWindowCardItem();
+
+        /// <summary>
+        /// Adds a card beside the grid whose items are bound to the same BindingSource, joined to
+        /// the grid as a caller joins them; the id field is disabled, which makes it read-only.
+        /// </summary>
+        public Screen withCard()
+        {
+            card = new DataWindowCardBean();
+            card.Dock = DockStyle.Right;
+            nameItem.DataBindings.Add("Text", bds, "name");
+            amountItem.DataBindings.Add("Text", bds, "amount");
+            idItem.DataBindings.Add("Text", bds, "id");
+            idItem.Enabled = false;
+            DataTable kinds = new DataTable();
+            kinds.Columns.Add("code");
+            kinds.Rows.Add("A");
+            kinds.Rows.Add("B");
+            kindItem.DataSource = kinds;
+            kindItem.ValueMember = "code";
+            kindItem.DisplayMember = "code";
+            kindItem.DataBindings.Add("SelectedValue", bds, "kind");
+            dayItem.DataBindings.Add("Value", bds, "day");
+            int top = 0;
+            foreach (Control item in new Control[] { nameItem, amountItem, idItem, kindItem, dayItem })
+            {
+                item.Top = top;
+                top += 30;
+                card.Controls.Add(item);
+            }
+            card.setDataWindow(dw);
+            card.setCard();
+            dw.setCard(card);
+            card.setDBEventInterface(events);
+            card.setIsEdit(true);
+            form.Controls.Add(card);
+            return this;
+        }
+
+        /// <summary>
+        /// Raises a control's protected On... method, as the control does on user input.
+        /// </summary>
+        public static void raise(Control control, string method, EventArgs e)
+        {
+            control.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic,
+                null, new Type[] { e.GetType() }, null).Invoke(control, new object[] { e });
         }
 
         private void addColumn(DataGridViewColumn column, string name, string header)
@@ -98,38 +172,26 @@ namespace Plat.PlatControl.Tests
         }
 
         /// <summary>
-        /// Runs the action and closes every form it opens (message boxes); returns how many.
+        /// Runs the action and returns how many message boxes it opened; the closer shuts them.
         /// </summary>
-        public static int closeDialogs(Action action)
+        public int closeDialogs(Action action)
         {
-            List<Form> before = Application.OpenForms.Cast<Form>().ToList();
-            int closed = 0;
-            Timer timer = new Timer();
-            timer.Interval = 100;
-            timer.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => !before.Contains(f)).ToList())
-                {
-                    f.Close();
-                    closed++;
-                }
-            };
-            timer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                timer.Stop();
-                timer.Dispose();
-            }
-            return closed;
+            int before = dialogs;
+            action();
+            expected += dialogs - before;
+            return dialogs - before;
         }
 
+        /// <summary>
+        /// Closes the form; a message box that opened outside closeDialogs fails the test.
+        /// </summary>
         public void Dispose()
         {
-            closeDialogs(delegate { form.Close(); form.Dispose(); });
+            form.Close();
+            form.Dispose();
+            closer.Stop();
+            closer.Dispose();
+            Assert.True(expected == dialogs, "a message box opened unasked");
         }
     }
 }

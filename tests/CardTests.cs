@@ -1,0 +1,265 @@
+/*
+ * The joined parts: the grid's callbacks, its edit lock and Enter key, and the card linked to the
+ * grid with setCard, whose fields show and edit the grid's current row.
+ */
+using System;
+using System.Drawing;
+using System.Collections;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Plat.PlatControl.Tests
+{
+    public class CardTests
+    {
+        [Fact]
+        public void gridEditsAskItemChangingAndReportItemChanged()
+        {
+            using (Screen s = new Screen().show())
+            {
+                s.dw.setEditType(3);
+                s.dw.setIsEdit(true);
+                s.other.Focus();
+                s.dw.CurrentCell = s.dw.Rows[1].Cells["name"];
+                s.dw.EditingControl.Text = "new";
+                s.events.allowItem = false;
+                s.dw.EndEdit();
+                Assert.Contains("ItemChanging 1 name new", s.events.calls);
+                Assert.Equal("a", s.dw.getValue(1, "name"));
+
+                s.events.allowItem = true;
+                Assert.True(s.dw.EndEdit());
+                Assert.Equal("new", s.dw.getValue(1, "name"));
+                Assert.Contains("ItemChanged 1 name new", s.events.calls);
+            }
+        }
+
+        [Fact]
+        public void lookupColumnsRaisePopSelectAndOthersDoubleClick()
+        {
+            using (Screen s = new Screen().show())
+            {
+                s.dw.setSelectColArray(new ArrayList { "kind" });
+                s.dw.setValue(1, "kind", "B");
+                Assert.Contains("popSelect ItemChanged kind", s.events.calls);
+                Assert.DoesNotContain(s.events.calls, c => c.StartsWith("ItemChanged"));
+
+                s.dw.setIsEdit(true);
+                s.dw.setEditType(3);
+                Screen.raise(s.dw, "OnCellDoubleClick", new DataGridViewCellEventArgs(4, 1));
+                Assert.Contains("popSelect DoubleClick kind", s.events.calls);
+                Screen.raise(s.dw, "OnCellDoubleClick", new DataGridViewCellEventArgs(1, 2));
+                Assert.Contains("DoubleClick 2 name", s.events.calls);
+
+                // an unchanged row is locked against lookups while editing is off
+                s.events.calls.Clear();
+                s.dw.setIsEdit(false);
+                Screen.raise(s.dw, "OnCellDoubleClick", new DataGridViewCellEventArgs(4, 2));
+                Assert.Empty(s.events.calls);
+            }
+        }
+
+        [Fact]
+        public void rowChecksCanRefuseToLeaveARowWhileTheGridHasFocus()
+        {
+            using (Screen s = new Screen().show())
+            {
+                s.other.Focus();
+                s.dw.Focus();
+                s.dw.CurrentCell = s.dw.Rows[1].Cells["name"];
+                Assert.Contains("RowFocusChanged 1 name", s.events.calls);
+
+                s.events.allowRow = false;
+                Assert.True(leaveRow(s.dw, 1));
+                Assert.Contains("RowValidating 1", s.events.calls);
+
+                s.events.allowRow = true;
+                s.events.allowFocus = false;
+                Assert.True(leaveRow(s.dw, 1));
+                Assert.Contains("RowFocusChanging 1 name", s.events.calls);
+                Assert.Equal(0, s.dw.getEventRet());
+
+                s.events.allowFocus = true;
+                Assert.False(leaveRow(s.dw, 1));
+                Assert.Equal(1, s.dw.getEventRet());
+
+                // after the grid loses focus no row check runs
+                s.other.Focus();
+                s.events.allowRow = false;
+                s.events.calls.Clear();
+                Assert.False(leaveRow(s.dw, 1));
+                Assert.Empty(s.events.calls);
+            }
+        }
+
+        /// <summary>
+        /// Raises RowValidating as the grid does when the current row is left; true when refused.
+        /// </summary>
+        private static bool leaveRow(WebDataWindow dw, int row)
+        {
+            DataGridViewCellCancelEventArgs e = new DataGridViewCellCancelEventArgs(1, row);
+            Screen.raise(dw, "OnRowValidating", e);
+            return e.Cancel;
+        }
+
+        [Fact]
+        public void keysAreForwardedAndEnterMovesToTheNextEditableCell()
+        {
+            using (Screen s = new Screen().show())
+            {
+                Screen.raise(s.dw, "OnKeyDown", new KeyEventArgs(Keys.F5));
+                Assert.Contains("KeyClicked F5", s.events.calls);
+
+                s.dw.Columns["name"].ReadOnly = true;
+                s.dw.CurrentCell = s.dw.Rows[0].Cells["id"];
+                pressEnter(s.dw);
+                Assert.Equal(2, s.dw.CurrentCell.ColumnIndex);
+                s.dw.CurrentCell = s.dw.Rows[0].Cells["kind"];
+                pressEnter(s.dw);
+                Assert.Equal(1, s.dw.CurrentCell.RowIndex);
+                Assert.Equal(0, s.dw.CurrentCell.ColumnIndex);
+
+                int entered = 0;
+                s.dw.enterKey += delegate { entered++; };
+                s.dw.setDefaultEnterKeyFlag(false);
+                pressEnter(s.dw);
+                Assert.Equal(1, entered);
+                Assert.Equal(0, s.dw.CurrentCell.ColumnIndex);
+            }
+        }
+
+        private static void pressEnter(WebDataWindow dw)
+        {
+            Message m = Message.Create(dw.Handle, 0x100, (IntPtr)Keys.Return, IntPtr.Zero);
+            dw.PreProcessMessage(ref m);
+        }
+
+        [Fact]
+        public void unchangedRowsAreLockedUnlessEditingIsOn()
+        {
+            using (Screen s = new Screen().show())
+            {
+                s.dw.Focus();
+                s.dw.setEditType(3);
+                s.dw.setIsEdit(false);
+                s.dw.CurrentCell = s.dw.Rows[1].Cells["name"];
+                Assert.False(s.dw.BeginEdit(true));
+
+                s.dw.addRow();
+                s.dw.CurrentCell = s.dw.Rows[s.dw.Rows.Count - 1].Cells["name"];
+                Assert.True(s.dw.BeginEdit(true));
+                s.dw.CancelEdit();
+
+                s.dw.setUseCardFlag(true);
+                Assert.False(s.dw.BeginEdit(true));
+
+                // edit type 1 locks unchanged rows again on every row move
+                s.dw.setUseCardFlag(false);
+                s.dw.setEditType(1);
+                s.dw.setIsEdit(true);
+                s.dw.CurrentCell = s.dw.Rows[0].Cells["name"];
+                Assert.False(s.dw.BeginEdit(true));
+            }
+        }
+
+        [Fact]
+        public void cardShowsTheCurrentRowAndTheGridsChanges()
+        {
+            using (Screen s = new Screen().withCard().show())
+            {
+                s.dw.setCurRow(2);
+                s.nameItem.Text = "junk";
+                s.dw.showCard();
+                Assert.Equal("b", s.nameItem.Text);
+
+                s.dw.setValue(2, "name", "q");
+                Assert.Equal("q", s.nameItem.Text);
+            }
+        }
+
+        [Fact]
+        public void aFieldEditedInTheCardLandsInTheCurrentRow()
+        {
+            using (Screen s = new Screen().withCard().show())
+            {
+                s.dw.setCurRow(2);
+                s.nameItem.Focus();
+                Assert.Same(s.nameItem, s.card.getCurItem());
+                s.nameItem.Text = "typed";
+                s.dw.Focus();
+                Assert.Equal("typed", s.dw.getValue(2, "name"));
+                Assert.Equal("c", s.dw.getValue(0, "name"));
+                Assert.Contains("ItemChanged 2 name typed", s.events.calls);
+            }
+        }
+
+        [Fact]
+        public void acceptDataCommitsTheFocusedField()
+        {
+            using (Screen s = new Screen().withCard().show())
+            {
+                s.dw.setCurRow(1);
+                s.amountItem.Focus();
+                s.amountItem.Text = "12.5";
+                s.amountItem.Modified = true;
+                Assert.True(s.card.acceptData());
+                Assert.Equal(12.5m, s.dw.getValue(1, "amount"));
+                Assert.Contains("ItemChanged 1 amount 12.5", s.events.calls);
+            }
+        }
+
+        [Fact]
+        public void textFieldsRefuseTextThatIsNotOfTheColumnsType()
+        {
+            using (Screen s = new Screen().withCard().show())
+            {
+                // text of the wrong type is refused before the caller is asked
+                s.amountItem.Text = "abc";
+                Assert.Equal(1, s.closeDialogs(delegate { s.card.ValidateChildren(); }));
+                Assert.DoesNotContain(s.events.calls, c => c.StartsWith("ItemChanging 0 amount"));
+
+                s.amountItem.Text = "-3";
+                s.events.allowItem = false;
+                s.card.ValidateChildren();
+                Assert.Contains("ItemChanging 0 amount -3", s.events.calls);
+                Assert.False(s.amountItem.getEventRet());
+
+                s.events.allowItem = true;
+                s.amountItem.Text = "12.5";
+                s.card.ValidateChildren();
+                Assert.True(s.amountItem.getEventRet());
+            }
+        }
+
+        [Fact]
+        public void comboFieldWritesANewSelectionBack()
+        {
+            using (Screen s = new Screen().withCard().show())
+            {
+                s.dw.setCurRow(1);
+                s.kindItem.SelectedValue = "B";
+                Assert.Equal("B", s.dw.getValue(1, "kind"));
+                Assert.Contains("ItemChanged 1 kind B", s.events.calls);
+            }
+        }
+
+        [Fact]
+        public void disabledFieldsStayReadOnlyWhenTheCardIsEditable()
+        {
+            using (Screen s = new Screen().withCard().show())
+            {
+                Assert.True(s.idItem.Enabled);
+                Assert.Equal(Color.LavenderBlush, s.idItem.BackColor);
+                Assert.False(s.idItem.getIsEdit());
+                Assert.True(s.nameItem.getIsEdit());
+
+                s.card.setIsEdit(false);
+                Assert.False(s.nameItem.getIsEdit());
+                Assert.False(s.card.getIsEdit());
+                s.card.setIsEdit(true);
+                Assert.True(s.nameItem.getIsEdit());
+                Assert.False(s.idItem.getIsEdit());
+            }
+        }
+    }
+}
