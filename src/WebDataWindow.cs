@@ -1327,6 +1327,11 @@ namespace Plat.PlatControl
         /// </summary>
         private void WebDataWindow_LostFocus(object sender,EventArgs e)
         {
+            //焦点进入本表格的编辑控件时不是离开表格
+            if (this.ContainsFocus)
+            {
+                return;
+            }
             //失去焦点的时候主动接受修改
             this.EndEdit();
             //删除过程为编辑类型，该编辑过程需要提交，不需要当前行进行行级别的校验，直接进行删除

@@ -19,8 +19,9 @@ namespace Plat.PlatControl.Tests
             {
                 s.dw.setEditType(3);
                 s.dw.setIsEdit(true);
-                s.other.Focus();
+                s.dw.Focus();
                 s.dw.CurrentCell = s.dw.Rows[1].Cells["name"];
+                Assert.True(s.dw.IsCurrentCellInEditMode);
                 s.dw.EditingControl.Text = "new";
                 s.events.allowItem = false;
                 s.dw.EndEdit();
@@ -143,22 +144,23 @@ namespace Plat.PlatControl.Tests
                 s.dw.setEditType(3);
                 s.dw.setIsEdit(false);
                 s.dw.CurrentCell = s.dw.Rows[1].Cells["name"];
-                Assert.False(s.dw.BeginEdit(true));
+                Assert.False(s.dw.IsCurrentCellInEditMode);
 
                 s.dw.addRow();
-                s.dw.CurrentCell = s.dw.Rows[s.dw.Rows.Count - 1].Cells["name"];
-                Assert.True(s.dw.BeginEdit(true));
-                s.dw.CancelEdit();
+                int added = s.dw.Rows.Count - 1;
+                s.dw.CurrentCell = s.dw.Rows[added].Cells["name"];
+                Assert.True(s.dw.IsCurrentCellInEditMode);
 
                 s.dw.setUseCardFlag(true);
-                Assert.False(s.dw.BeginEdit(true));
+                s.dw.CurrentCell = s.dw.Rows[added].Cells["amount"];
+                Assert.False(s.dw.IsCurrentCellInEditMode);
 
                 // edit type 1 locks unchanged rows again on every row move
                 s.dw.setUseCardFlag(false);
                 s.dw.setEditType(1);
                 s.dw.setIsEdit(true);
                 s.dw.CurrentCell = s.dw.Rows[0].Cells["name"];
-                Assert.False(s.dw.BeginEdit(true));
+                Assert.False(s.dw.IsCurrentCellInEditMode);
             }
         }
 

@@ -53,12 +53,13 @@ namespace Plat.PlatControl.Tests
                 Assert.Equal(1, s.dw.getValue(0, "id"));
                 Assert.Equal(3, s.dw.getValue(2, "id"));
                 Assert.Same(added.Row, s.dw.getCurDataRow());
-                added["id"] = 4;
+                s.dw.EditingControl.Text = "4";
                 Assert.True(s.dw.acceptData());
                 Assert.Equal(DataRowState.Added, s.table.Rows.Find(4).RowState);
 
                 // a second row with the same key breaks the primary key
-                s.dw.addRow()["id"] = 4;
+                s.dw.addRow();
+                s.dw.EditingControl.Text = "4";
                 Assert.False(s.dw.acceptData());
             }
         }
