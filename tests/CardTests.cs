@@ -230,6 +230,18 @@ namespace Plat.PlatControl.Tests
                 s.amountItem.Text = "12.5";
                 s.card.ValidateChildren();
                 Assert.True(s.amountItem.getEventRet());
+
+                TextDataWindowCardItem dayText = new TextDataWindowCardItem();
+                dayText.DataBindings.Add("Text", s.bds, "day");
+                s.card.Controls.Add(dayText);
+                s.card.setDataWindow(s.dw);
+                s.card.setCard();
+                s.card.setDBEventInterface(s.events);
+                dayText.Text = "2023-02-30";
+                Assert.Equal(1, s.closeDialogs(delegate { s.card.ValidateChildren(); }));
+                dayText.Text = "2024-02-29";
+                Assert.Equal(0, s.closeDialogs(delegate { s.card.ValidateChildren(); }));
+                Assert.Contains("ItemChanging 0 day 2024-02-29", s.events.calls);
             }
         }
 
