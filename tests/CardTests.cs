@@ -17,12 +17,8 @@ namespace Plat.PlatControl.Tests
         {
             using (Screen s = new Screen().show())
             {
-                s.dw.setEditType(3);
-                s.dw.setIsEdit(true);
-                s.dw.Focus();
-                s.dw.CurrentCell = s.dw.Rows[1].Cells["name"];
+                s.editCell(1, "name").Text = "new";
                 Assert.True(s.dw.IsCurrentCellInEditMode);
-                s.dw.EditingControl.Text = "new";
                 s.events.allowItem = false;
                 s.dw.EndEdit();
                 Assert.Contains("ItemChanging 1 name new", s.events.calls);

@@ -5,7 +5,6 @@
  */
 using System;
 using System.Collections;
-using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.IO;
@@ -230,12 +229,7 @@ namespace Plat.PlatControl.Tests
         {
             using (Screen s = new Screen().show())
             {
-                s.dw.setEditType(3);
-                s.dw.setIsEdit(true);
-                s.dw.Focus();
-                s.dw.CurrentCell = s.dw.Rows[1].Cells["day"];
-                s.dw.BeginEdit(true);
-                CalendarEditingControl picker = (CalendarEditingControl)s.dw.EditingControl;
+                CalendarEditingControl picker = (CalendarEditingControl)s.editCell(1, "day");
                 Assert.Equal(new DateTime(2024, 1, 1), picker.Value.Date);
                 picker.Value = new DateTime(2025, 5, 6);
                 Assert.True(s.dw.EndEdit());
@@ -251,12 +245,7 @@ namespace Plat.PlatControl.Tests
         {
             using (Screen s = new Screen().show())
             {
-                s.dw.setEditType(3);
-                s.dw.setIsEdit(true);
-                s.dw.Focus();
-                s.dw.CurrentCell = s.dw.Rows[1].Cells["kind"];
-                s.dw.BeginEdit(true);
-                ComboBox box = (ComboBox)s.dw.EditingControl;
+                ComboBox box = (ComboBox)s.editCell(1, "kind");
                 Assert.Equal(ComboBoxStyle.DropDown, box.DropDownStyle);
                 box.Text = "Z";
                 s.dw.CurrentCell = s.dw.Rows[1].Cells["name"];

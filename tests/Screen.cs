@@ -148,6 +148,19 @@ namespace Plat.PlatControl.Tests
         }
 
         /// <summary>
+        /// Turns editing on and makes the cell current in the focused grid, which starts its edit;
+        /// returns the editing control.
+        /// </summary>
+        public Control editCell(int row, string colName)
+        {
+            dw.setEditType(3);
+            dw.setIsEdit(true);
+            dw.Focus();
+            dw.CurrentCell = dw.Rows[row].Cells[colName];
+            return dw.EditingControl;
+        }
+
+        /// <summary>
         /// Raises a control's protected On... method, as the control does on user input.
         /// </summary>
         public static void raise(Control control, string method, EventArgs e)
