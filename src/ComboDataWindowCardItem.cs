@@ -94,12 +94,14 @@ namespace Plat.PlatControl
 
       public void setItemValue(object value)
       {
+         backFillFlag = false;
          if (value is DBNull)
          {
             this.Text = null;
          }
          else
             this.SelectedValue =value;
+         backFillFlag = true;
       }
 
       public void setItemValue(DataRow dtrow)
@@ -175,7 +177,8 @@ namespace Plat.PlatControl
       private void ComboDataWindowCardItem_SelectedValueChanged(object sender, EventArgs e)
       {
          string colname = "";
-         if (!backFillFlag)
+         //只有用户在字段中（键盘或下拉列表）的选择才回写，绑定和卡片显示的值不回写
+         if (!backFillFlag || !(this.Focused || this.DroppedDown))
          {
             return;
          }
