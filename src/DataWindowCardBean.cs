@@ -305,6 +305,12 @@ namespace Plat.PlatControl
         }
         public void enterHappened() 
         {
+            // Enter in the jump column's field moves focus to the accept button set by setJump.
+            if (acceptButton != null && curItem != null && curItem.getColName().Equals(jumpColName))
+            {
+                acceptButton.Focus();
+                return;
+            }
             // Sends a Tab keystroke, so pressing Enter moves focus to the next control the way Tab
             // would.
             SendKeys.Send("\t");

@@ -3,6 +3,7 @@
  * grid with setCard, whose fields show and edit the grid's current row.
  */
 using System;
+using System.Data;
 using System.Drawing;
 using System.Collections;
 using System.Windows.Forms;
@@ -125,10 +126,10 @@ namespace Plat.PlatControl.Tests
             }
         }
 
-        private static void pressEnter(WebDataWindow dw)
+        private static void pressEnter(Control control)
         {
-            Message m = Message.Create(dw.Handle, 0x100, (IntPtr)Keys.Return, IntPtr.Zero);
-            dw.PreProcessMessage(ref m);
+            Message m = Message.Create(control.Handle, 0x100, (IntPtr)Keys.Return, IntPtr.Zero);
+            control.PreProcessMessage(ref m);
         }
 
         [Fact]
@@ -247,9 +248,47 @@ namespace Plat.PlatControl.Tests
             using (Screen s = new Screen().withCard().show())
             {
                 s.dw.setCurRow(1);
+                s.kindItem.Focus();
                 s.kindItem.SelectedValue = "B";
                 Assert.Equal("B", s.dw.getValue(1, "kind"));
                 Assert.Contains("ItemChanged 1 kind B", s.events.calls);
+            }
+        }
+
+        [Fact]
+        public void comboFieldWritesNothingBackForValuesItOnlyShows()
+        {
+            using (Screen s = new Screen().withCard().show())
+            {
+                // the date field's binding can't show an empty date
+                s.table.Columns["day"].DefaultValue = DateTime.Today;
+                s.dw.setCurRow(1);
+                s.dw.addRow();
+                s.dw.setCurRow(0);
+                // a grid value missing from the combo's list, shown while the field has the focus
+                s.kindItem.Focus();
+                s.dw.setValue(1, "kind", "Z");
+                Assert.Equal(DataRowState.Unchanged, s.table.Rows.Find(1).RowState);
+                Assert.Equal(DataRowState.Unchanged, s.table.Rows.Find(3).RowState);
+                Assert.Equal("Z", s.table.Rows.Find(2)["kind"]);
+                Assert.Single(s.events.calls, c => c.StartsWith("ItemChanged") && c.Contains(" kind "));
+            }
+        }
+
+        [Fact]
+        public void enterInTheJumpFieldFocusesTheAcceptButton()
+        {
+            using (Screen s = new Screen().withCard().show())
+            {
+                Button ok = new Button();
+                s.form.Controls.Add(ok);
+                s.card.setJump("amount", ok);
+                s.nameItem.Focus();
+                pressEnter(s.nameItem);
+                Assert.False(ok.Focused);
+                s.amountItem.Focus();
+                pressEnter(s.amountItem);
+                Assert.True(ok.Focused);
             }
         }
 
