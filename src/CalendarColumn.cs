@@ -24,10 +24,10 @@ namespace Plat.PlatControl
             {
                 // Ensure that the cell used for the template is a CalendarCell.
                 if (value != null &&
-                    !value.GetType().IsAssignableFrom(typeof(CalendarCell)))
+                    !typeof(CalendarCell).IsAssignableFrom(value.GetType()))
                 {
-                    // Null passes; otherwise the type must be CalendarCell itself or a type that
-                    // CalendarCell derives from.
+                    // Null passes; otherwise the type must be CalendarCell itself or a type
+                    // derived from it.
                     throw new InvalidCastException("Must be a CalendarCell");
                 }
                 base.CellTemplate = value;

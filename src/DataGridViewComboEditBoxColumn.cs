@@ -27,6 +27,7 @@ namespace Plat.PlatControl
          if (comboBox != null)
          {
             comboBox.DropDownStyle = ComboBoxStyle.DropDown;
+            comboBox.Validating -= comboBox_Validating;
             comboBox.Validating += comboBox_Validating;
          }
       }

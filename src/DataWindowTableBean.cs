@@ -218,6 +218,9 @@ namespace Plat.PlatControl
             string str = "";
             try
             {
+                //第一个输出列前不加分隔符
+                int first = 0;
+                while (first < datawindow.ColumnCount - 1 && !datawindow.Columns[first].Visible) first++;
 
                 //写标题
                 for (int i = 0; i <= datawindow.ColumnCount - 1; i++)
@@ -230,7 +233,7 @@ namespace Plat.PlatControl
 
                     }
 
-                    if (i > 0)
+                    if (i > first)
                     {
                         str += Convert.ToString("\t");
                     }
@@ -255,7 +258,7 @@ namespace Plat.PlatControl
 
                         }
 
-                        if (i > 0)
+                        if (i > first)
                         {
                             tmpStr += Convert.ToString("\t");
                         }

@@ -185,7 +185,8 @@ namespace Plat.PlatControl
       {
          if (!isEdit && msg.Msg == 0x0100)
          {
-            return false;
+            base.PreProcessMessage(ref msg);
+            return true;
          }
          return base.PreProcessMessage(ref msg);
       }

@@ -31,6 +31,7 @@ namespace Plat.PlatControl
 			if (obj is DBNull)
 			{
 				this.Text = null;
+				dtRow = dtrow;
 			}
 			else
 			{
@@ -235,7 +236,7 @@ namespace Plat.PlatControl
 					retStr = "Numeric";
 					break;
 				case "System.Boolean":
-					retStr = "Numeric";
+					retStr = "String";
 					break;
 				case "System.Byte":
 					retStr = "Numeric";
@@ -346,7 +347,8 @@ namespace Plat.PlatControl
 		{
 			if (!isEdit && msg.Msg == 0x100)
 			{
-				return false;
+				base.PreProcessMessage(ref msg);
+				return true;
 			}		
 			return base.PreProcessMessage(ref msg);
 		}

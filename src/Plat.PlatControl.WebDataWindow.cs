@@ -158,6 +158,7 @@ namespace Plat.PlatControl
 				}
 				catch (Exception)
 				{
+					MessageBox.Show("过滤条件" + filterString + "错误");
 				}
 			}
 		}
@@ -233,6 +234,7 @@ namespace Plat.PlatControl
 			}
 			catch
 			{
+				MessageBox.Show("第" + Convert.ToString(row) + "行" + colname + "列的值失败");
 				return null;
 			}
 		}

@@ -591,8 +591,8 @@ namespace Plat.PlatControl
             return this.filterString;
         }
         /// <summary>
-        /// Applies filterString to the binding source. An expression the source rejects is ignored
-        /// without notice.
+        /// Applies filterString to the binding source. An expression the source rejects is reported
+        /// in a message, and the rows stay as the previous filter left them.
         /// </summary>
         public void Filter()
         {
@@ -608,6 +608,7 @@ namespace Plat.PlatControl
                 }
                 catch (System.Exception)
                 {
+                    MessageBox.Show("过滤条件" + this.filterString + "错误");
                 }
             }
         }
@@ -863,7 +864,7 @@ namespace Plat.PlatControl
             // Draws the 1-based row number at the top-left of the row bounds, over the row header.
             // RowIndex 0 shows 1 and RowIndex 9 shows 10.
             if (!rowNumberFlag) return;
-            var rectangle = new SolidBrush(this.RowHeadersDefaultCellStyle.ForeColor);
+            using (var rectangle = new SolidBrush(this.RowHeadersDefaultCellStyle.ForeColor))
             // Mono leaves the inherited row font empty; the grid's own font is used then.
             e.Graphics.DrawString((e.RowIndex + 1).ToString(), e.InheritedRowStyle.Font ?? this.Font,
                 rectangle, e.RowBounds.Location.X, e.RowBounds.Location.Y);

@@ -110,26 +110,30 @@ namespace Plat.PlatControl.Tests
 
                 s.dw.Columns["name"].ReadOnly = true;
                 s.dw.CurrentCell = s.dw.Rows[0].Cells["id"];
-                pressEnter(s.dw);
+                pressKey(s.dw, Keys.Return);
                 Assert.Equal(2, s.dw.CurrentCell.ColumnIndex);
                 s.dw.CurrentCell = s.dw.Rows[0].Cells["kind"];
-                pressEnter(s.dw);
+                pressKey(s.dw, Keys.Return);
                 Assert.Equal(1, s.dw.CurrentCell.RowIndex);
                 Assert.Equal(0, s.dw.CurrentCell.ColumnIndex);
 
                 int entered = 0;
                 s.dw.enterKey += delegate { entered++; };
                 s.dw.setDefaultEnterKeyFlag(false);
-                pressEnter(s.dw);
+                pressKey(s.dw, Keys.Return);
                 Assert.Equal(1, entered);
                 Assert.Equal(0, s.dw.CurrentCell.ColumnIndex);
             }
         }
 
-        private static void pressEnter(Control control)
+        /// <summary>
+        /// Hands a key press to the control as the message loop does; true when the control took
+        /// it, so it never reaches the field.
+        /// </summary>
+        private static bool pressKey(Control control, Keys key)
         {
-            Message m = Message.Create(control.Handle, 0x100, (IntPtr)Keys.Return, IntPtr.Zero);
-            control.PreProcessMessage(ref m);
+            Message m = Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+            return control.PreProcessMessage(ref m);
         }
 
         [Fact]
@@ -204,6 +208,18 @@ namespace Plat.PlatControl.Tests
                 Assert.True(s.card.acceptData());
                 Assert.Equal(12.5m, s.dw.getValue(1, "amount"));
                 Assert.Contains("ItemChanged 1 amount 12.5", s.events.calls);
+
+                // the field writes into the row it shows last, even one whose value is empty
+                s.dw.setCurRow(0);
+                s.dw.showCard();
+                s.table.Rows.Find(2)["name"] = DBNull.Value;
+                s.dw.setCurRow(2);
+                s.dw.showCard();
+                s.nameItem.Focus();
+                s.nameItem.Text = "typed";
+                Assert.True(s.card.acceptInput());
+                Assert.Equal("typed", s.dw.getValue(2, "name"));
+                Assert.Equal("c", s.dw.getValue(0, "name"));
             }
         }
 
@@ -239,6 +255,18 @@ namespace Plat.PlatControl.Tests
                 dayText.Text = "2024-02-29";
                 Assert.Equal(0, s.closeDialogs(delegate { s.card.ValidateChildren(); }));
                 Assert.Contains("ItemChanging 0 day 2024-02-29", s.events.calls);
+
+                // a yes/no column takes the text true or false
+                s.table.Columns.Add("done", typeof(bool)).DefaultValue = false;
+                TextDataWindowCardItem doneText = new TextDataWindowCardItem();
+                doneText.DataBindings.Add("Text", s.bds, "done");
+                s.card.Controls.Add(doneText);
+                s.card.setDataWindow(s.dw);
+                s.card.setCard();
+                s.card.setDBEventInterface(s.events);
+                doneText.Text = "true";
+                Assert.Equal(0, s.closeDialogs(delegate { s.card.ValidateChildren(); }));
+                Assert.Contains("ItemChanging 0 done true", s.events.calls);
             }
         }
 
@@ -284,10 +312,10 @@ namespace Plat.PlatControl.Tests
                 s.form.Controls.Add(ok);
                 s.card.setJump("amount", ok);
                 s.nameItem.Focus();
-                pressEnter(s.nameItem);
+                pressKey(s.nameItem, Keys.Return);
                 Assert.False(ok.Focused);
                 s.amountItem.Focus();
-                pressEnter(s.amountItem);
+                pressKey(s.amountItem, Keys.Return);
                 Assert.True(ok.Focused);
             }
         }
@@ -301,9 +329,19 @@ namespace Plat.PlatControl.Tests
                 Assert.Equal(Color.LavenderBlush, s.idItem.BackColor);
                 Assert.False(s.idItem.getIsEdit());
                 Assert.True(s.nameItem.getIsEdit());
+                // a read-only field takes the keys typed into it, and Tab still leaves it
+                s.idItem.Focus();
+                Assert.True(pressKey(s.idItem, Keys.D5));
+                Assert.False(pressKey(s.nameItem, Keys.D5));
+                pressKey(s.idItem, Keys.Tab);
+                Assert.False(s.idItem.Focused);
 
                 s.card.setIsEdit(false);
                 Assert.False(s.nameItem.getIsEdit());
+                foreach (Control item in new Control[] { s.nameItem, s.kindItem, s.dayItem })
+                {
+                    Assert.True(pressKey(item, Keys.D5));
+                }
                 Assert.False(s.card.getIsEdit());
                 s.card.setIsEdit(true);
                 Assert.True(s.nameItem.getIsEdit());

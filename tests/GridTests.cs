@@ -97,7 +97,7 @@ namespace Plat.PlatControl.Tests
         }
 
         [Fact]
-        public void filterShowsOnlyMatchingRowsAndIgnoresABadExpression()
+        public void filterShowsOnlyMatchingRowsAndReportsABadExpression()
         {
             using (Screen s = new Screen().show())
             {
@@ -107,7 +107,7 @@ namespace Plat.PlatControl.Tests
                 Assert.Equal("amount > 15", s.dw.getFilter());
 
                 s.dw.setFilter("amount >");
-                s.dw.Filter();
+                Assert.Equal(1, s.closeDialogs(s.dw.Filter));
                 Assert.Equal(2, s.dw.Rows.Count);
             }
         }
@@ -178,7 +178,7 @@ namespace Plat.PlatControl.Tests
 
                 model.setValue(0, "name", "z");
                 Assert.Equal("z", model.getValue(0, "name"));
-                Assert.Null(model.getValue(0, "nothing"));
+                Assert.Equal(1, s.closeDialogs(delegate { Assert.Null(model.getValue(0, "nothing")); }));
                 Assert.Equal(1, model.getDataRow(1)["id"]);
                 Assert.Null(model.getDataRow(9));
 
