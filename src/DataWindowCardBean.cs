@@ -209,16 +209,16 @@ namespace Plat.PlatControl
         {
             
             int i = 0;
-            int temp = 0;
+            int size = 0;
             if(itemList != null)
                 itemList.Clear();
             getItemList(this);
             
 
-            temp = itemList.Count;
+            size = itemList.Count;
             
             this.dw = dw;
-            for (i = 0; i <= temp - 1; i++) 
+            for (i = 0; i <= size - 1; i++) 
             {
                 DataWindowItemInterface item = (DataWindowItemInterface)itemList[i];
                 item.setDataWindow(dw);
@@ -227,10 +227,10 @@ namespace Plat.PlatControl
         public void setDBEventInterface(DataBeanEventInterface eventInterface)
         {
             int i = 0;
-            int temp = 0;
+            int size = 0;
 
-            temp = itemList.Count;
-            for (i = 0; i <= temp - 1; i++)
+            size = itemList.Count;
+            for (i = 0; i <= size - 1; i++)
             {
                 DataWindowItemInterface item = (DataWindowItemInterface)itemList[i];
                 item.setDBEventInterface(eventInterface);
@@ -436,7 +436,7 @@ namespace Plat.PlatControl
         {
             int i = 0;
             int size = 0;
-            DataWindowItemInterface psorpanel;
+            DataWindowItemInterface item;
 
             Control p1 = null;
 
@@ -450,9 +450,9 @@ namespace Plat.PlatControl
             {
                     if(parentpanel.Controls[i] is DataWindowItemInterface)
                     {
-                    psorpanel = (DataWindowItemInterface)parentpanel.Controls[i];
+                    item = (DataWindowItemInterface)parentpanel.Controls[i];
                     
-                    itemList.Add(psorpanel);
+                    itemList.Add(item);
                 }
                 else
                 {

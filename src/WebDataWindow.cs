@@ -176,12 +176,12 @@ namespace Plat.PlatControl
             int i = 0;
             int colCount = 0;
             colCount = this.ColumnCount;
-            DataGridViewColumn dgvComuns = null;
+            DataGridViewColumn dgvColumn = null;
             string colname = "";
             for (i = 0; i <= colCount - 1; i++)
             {
-                dgvComuns = this.Columns[i];
-                colname = dgvComuns.DataPropertyName;
+                dgvColumn = this.Columns[i];
+                colname = dgvColumn.DataPropertyName;
                 if (this.selectColArray.Contains(colname))
                 {
                     // All lookup columns share the one style object made in the constructor, so
@@ -864,10 +864,10 @@ namespace Plat.PlatControl
             // Draws the 1-based row number at the top-left of the row bounds, over the row header.
             // RowIndex 0 shows 1 and RowIndex 9 shows 10.
             if (!rowNumberFlag) return;
-            using (var rectangle = new SolidBrush(this.RowHeadersDefaultCellStyle.ForeColor))
+            using (var brush = new SolidBrush(this.RowHeadersDefaultCellStyle.ForeColor))
             // Mono leaves the inherited row font empty; the grid's own font is used then.
             e.Graphics.DrawString((e.RowIndex + 1).ToString(), e.InheritedRowStyle.Font ?? this.Font,
-                rectangle, e.RowBounds.Location.X, e.RowBounds.Location.Y);
+                brush, e.RowBounds.Location.X, e.RowBounds.Location.Y);
         }
         /// <summary>
         /// Returns the next cell in reading order whose column is not read-only. Past the last
