@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Data;
-using System.Data.SqlClient;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -29,7 +28,7 @@ namespace Plat.PlatControl
       public string getColName()
       {
          string colname = "";
-         colname = Convert.ToString(this.DataBindings[0].BindingMemberInfo.BindingMember);
+         colname = this.DataBindings[0].BindingMemberInfo.BindingMember;
          return colname;
       }
 
@@ -66,7 +65,7 @@ namespace Plat.PlatControl
       public void setDataWindowItemValue()
       {
          string colname ="";
-         colname = Convert.ToString(this.DataBindings[0].BindingMemberInfo.BindingMember);
+         colname = this.DataBindings[0].BindingMemberInfo.BindingMember;
          if (this.Text == "")
          {
             dw.setCellValue(card.getCurRow(), colname, DBNull.Value);
@@ -109,7 +108,7 @@ namespace Plat.PlatControl
          object value = null;
          string colname = "";
          backFillFlag = false;
-         colname = Convert.ToString(this.DataBindings[0].BindingMemberInfo.BindingMember);
+         colname = this.DataBindings[0].BindingMemberInfo.BindingMember;
          value = dtrow[colname];
          if (value is DBNull)
          {
@@ -139,7 +138,7 @@ namespace Plat.PlatControl
 
       private void ComboDataWindowCardItem_GotFocus(object sender, EventArgs e)
       {
-         card.setCurItem((DataWindowItemInterface)this);
+         card.setCurItem(this);
       }
 
       private void ComboDataWindowCardItem_KeyDown(object sender, KeyEventArgs e)
@@ -155,8 +154,8 @@ namespace Plat.PlatControl
       private void ComboDataWindowCardItem_Validating(object sender, System.ComponentModel.CancelEventArgs e)
       {
          string colname ="";
-         colname = Convert.ToString(this.DataBindings[0].BindingMemberInfo.BindingMember);
-			eventRet = Convert.ToBoolean(DBEventInterFace.ItemChanging(dw, card.getCurRow(), colname, this.Text));
+         colname = this.DataBindings[0].BindingMemberInfo.BindingMember;
+			eventRet = DBEventInterFace.ItemChanging(dw, card.getCurRow(), colname, this.Text);
 			if (!eventRet)
 			{
 				e.Cancel = true;
@@ -182,7 +181,7 @@ namespace Plat.PlatControl
          {
             return;
          }
-         colname = Convert.ToString(this.DataBindings[0].BindingMemberInfo.BindingMember);
+         colname = this.DataBindings[0].BindingMemberInfo.BindingMember;
          if (this.Text == "")
          {
             dw.setValue(card.getCurRow(), colname, DBNull.Value);
@@ -263,7 +262,7 @@ namespace Plat.PlatControl
             {
                return false;
             }
-            colname = Convert.ToString(this.DataBindings[0].BindingMemberInfo.BindingMember);
+            colname = this.DataBindings[0].BindingMemberInfo.BindingMember;
             if (this.Text == "")
             {
                dw.setValue(card.getCurRow(), colname, DBNull.Value);

@@ -41,7 +41,7 @@ namespace Plat.PlatControl
             int i = 0;
             int size = 0;
 
-            DataWindowItemInterface item = null; ;
+            DataWindowItemInterface item = null;
 
             size = itemList.Count;
             try
@@ -84,7 +84,7 @@ namespace Plat.PlatControl
             int dwCount = 0;
             DataWindowItemInterface item;
 
-            DataRow rowObject = dw.getCurDataRow(); ;
+            DataRow rowObject = dw.getCurDataRow();
 
             dwCount = itemList.Count;
             for (i = 0; i <= dwCount - 1; i++) 
@@ -103,7 +103,7 @@ namespace Plat.PlatControl
             int dwCount = 0;
             DataWindowItemInterface item;
 
-            DataRow rowObject = dw.getCurDataRow(); ;
+            DataRow rowObject = dw.getCurDataRow();
 
             dwCount = itemList.Count;
             for (i = 0; i <= dwCount - 1; i++) 
@@ -151,7 +151,7 @@ namespace Plat.PlatControl
             int dwCount = 0;
             DataWindowItemInterface item;
 
-            DataRow rowObject = dw.getCurDataRow(); ;
+            DataRow rowObject = dw.getCurDataRow();
 
             dwCount = itemList.Count;
             for (i = 0; i <= dwCount - 1; i++) 
@@ -366,7 +366,7 @@ namespace Plat.PlatControl
 
             getItemList(this);
             
-            size = Convert.ToInt32(itemList.Count);
+            size = itemList.Count;
 
             
             for (i=0; i <= size - 1; i++)
@@ -444,7 +444,7 @@ namespace Plat.PlatControl
             {
                 return;
             }
-            size = Convert.ToInt32(parentpanel.Controls.Count);
+            size = parentpanel.Controls.Count;
 
             for (i = 0; i <= size - 1; i++)
             {
@@ -456,7 +456,7 @@ namespace Plat.PlatControl
                 }
                 else
                 {
-                    p1 = (Control)parentpanel.Controls[i];
+                    p1 = parentpanel.Controls[i];
                     getItemList(p1);
                 }
             }

@@ -129,7 +129,7 @@ namespace Plat.PlatControl
             else
             {
             
-                k=Convert.ToInt32(parentpanel.Controls.Count);                
+                k=parentpanel.Controls.Count;                
                 
                 for (i = 0; i <= k - 1; i++)
                 {                    
@@ -235,11 +235,11 @@ namespace Plat.PlatControl
 
                     if (i > first)
                     {
-                        str += Convert.ToString("\t");
+                        str += "\t";
                     }
 
                     // Header texts are trimmed, but the cell values written below are not.
-                    str += Convert.ToString(datawindow.Columns[i].HeaderText.Trim());
+                    str += datawindow.Columns[i].HeaderText.Trim();
 
                 }
                 sw.WriteLine(str);
@@ -260,7 +260,7 @@ namespace Plat.PlatControl
 
                         if (i > first)
                         {
-                            tmpStr += Convert.ToString("\t");
+                            tmpStr += "\t";
                         }
 
                         // FormattedValue is the cell's value as the grid displays it, after the

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Data;
-using System.Data.SqlClient;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -128,7 +127,7 @@ namespace Plat.PlatControl
 
       private void DateTimeDataWindowCardItem_GotFocus(object sender, EventArgs e)
       {
-         card.setCurItem((DataWindowItemInterface)this);
+         card.setCurItem(this);
          oldvalue = Value;
       }
 
@@ -228,7 +227,7 @@ namespace Plat.PlatControl
       }
       void DateTimeDataWindowCardItem_Enter(object sender, EventArgs e)
       {
-         card.setCurItem((DataWindowItemInterface)this);
+         card.setCurItem(this);
          oldvalue = Value;
       }
 

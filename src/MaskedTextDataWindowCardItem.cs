@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Data;
-using System.Data.SqlClient;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -134,7 +133,7 @@ namespace Plat.PlatControl
 
       private void MaskedTextDataWindowCardItem_GotFocus(object sender, EventArgs e)
       {
-         card.setCurItem((DataWindowItemInterface)this);
+         card.setCurItem(this);
          oldvalue = this.Text;
       }
 

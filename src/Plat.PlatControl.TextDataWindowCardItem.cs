@@ -131,7 +131,7 @@ namespace Plat.PlatControl
 		{
 			if (!isEdit)
 				return;
-			card.setCurItem((DataWindowItemInterface)this);
+			card.setCurItem(this);
 			oldvalue = this.Text;
 		}
 
@@ -293,7 +293,6 @@ namespace Plat.PlatControl
 			int curRow;
 			if(oldvalue!=this.Text)
 			{	
-				curRow = 0;
 				curRow = card.getCurRow();
 				if (curRow < 0)
 				{

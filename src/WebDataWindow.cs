@@ -584,7 +584,7 @@ namespace Plat.PlatControl
         }
         public void setFilter(string filterString)
         {
-            this.filterString = Convert.ToString(filterString);
+            this.filterString = filterString;
         }
         public string getFilter()
         {
@@ -760,7 +760,6 @@ namespace Plat.PlatControl
                 e.Cancel = true;
                 return;
             }
-            DataGridViewRow dgvRow = new DataGridViewRow();
             //已经更新过的数据行
             rowData = ((DataRowView)this.Rows[e.RowIndex].DataBoundItem).Row;
             if (rowData.RowState == DataRowState.Unchanged && this.isEdit == false)
@@ -1195,12 +1194,12 @@ namespace Plat.PlatControl
             }
             string dataColName = "";
             dataColName = this.Columns[e.ColumnIndex].DataPropertyName;
-            eventRet = Convert.ToBoolean(dwEventInterFace.RowValidating(this, e.RowIndex));
+            eventRet = dwEventInterFace.RowValidating(this, e.RowIndex);
             if (eventRet == false)
             {
                 e.Cancel = true;
             }
-            eventRet = Convert.ToBoolean(dwEventInterFace.RowFocusChanging(this, e.RowIndex, dataColName));
+            eventRet = dwEventInterFace.RowFocusChanging(this, e.RowIndex, dataColName);
             if (eventRet == false)
             {
                 e.Cancel = true;
@@ -1224,10 +1223,9 @@ namespace Plat.PlatControl
             //进入检查后触发相应事件
             string dataColName = "";
             dataColName = this.Columns[e.ColumnIndex].DataPropertyName;
-            string itemType = System.Convert.ToString(this.Columns[e.ColumnIndex].GetType().ToString());
             // FormattedValue is the value as typed, before it is parsed to the column type. A
             // false result cancels validation and keeps the user in the cell.
-            eventRet = Convert.ToBoolean(dwEventInterFace.ItemChanging(this, e.RowIndex, dataColName, e.FormattedValue));
+            eventRet = dwEventInterFace.ItemChanging(this, e.RowIndex, dataColName, e.FormattedValue);
             if (eventRet == false)
             {
                 e.Cancel = true;
@@ -1254,7 +1252,7 @@ namespace Plat.PlatControl
             try
             {
                 //数据表中获取类型
-                objExpType = Convert.ToString(dt.Columns[colName].DataType.ToString());
+                objExpType = dt.Columns[colName].DataType.ToString();
             }
             catch (System.Exception)
             {
