@@ -863,8 +863,8 @@ namespace Plat.PlatControl
             // Draws the 1-based row number at the top-left of the row bounds, over the row header.
             // RowIndex 0 shows 1 and RowIndex 9 shows 10.
             if (!rowNumberFlag) return;
-            using (var brush = new SolidBrush(this.RowHeadersDefaultCellStyle.ForeColor))
             // Mono leaves the inherited row font empty; the grid's own font is used then.
+            using (var brush = new SolidBrush(this.RowHeadersDefaultCellStyle.ForeColor))
             e.Graphics.DrawString((e.RowIndex + 1).ToString(), e.InheritedRowStyle.Font ?? this.Font,
                 brush, e.RowBounds.Location.X, e.RowBounds.Location.Y);
         }
